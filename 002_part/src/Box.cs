@@ -1,0 +1,206 @@
+using System.Collections;
+using UnityEngine;
+
+public class Box : MonoBehaviour
+{
+    private const float SWIPE_SPEED = 25f;
+
+    private const int TIME_SPEED_INCREMENTOR = 5;
+
+    private Vector3 speedVector = Vector3.zero;
+
+    [HideInInspector]
+    public SwipeController boxSwipeController;
+
+    [HideInInspector]
+    public Transform boxTransform;
+
+    private Line line;
+
+    private SidesCorrector subSidesCorrector;
+
+    [HideInInspector]
+    public bool reachedEnd = false;
+
+    public static float rightBoundsPoint;
+
+    public static float topBoundsPoint;
+
+    public static float bottomBoundsPoint;
+
+    private bool isLast = false;
+
+    public static float boxHalfSpriteSize = 0f;
+
+    public SidesCorrector column;
+
+    private SwipeEventArgs swipeArgs = new SwipeEventArgs(false, false);
+
+    private event SwipeController.SwipeEventHandler onEndSwipe;
+
+    private void Awake()
+    {
+        boxTransform = transform;
+        boxSwipeController = GetComponent<SwipeController>();
+        // Sprite size is measured once for all boxes and shared with Line; a sprite with zero
+        // height would be remeasured each Awake.
+        if (Box.boxHalfSpriteSize == 0f)
+        {
+            Box.boxHalfSpriteSize = GetComponent<SpriteRenderer>().sprite.bounds.size.y / 2f;
+            Line.boxHalfSizeX = Box.boxHalfSpriteSize;
+        }
+        line = GetComponentInParent<Line>();
+        boxSwipeController.onSwipe += delegate (object o, SwipeEventArgs e)
+        {
+            // Blocks further swipes on this box until the end-of-swipe handler clears it.
+            boxSwipeController.oneLocked = true;
+            if (Game.isLevelMode)
+            {
+                // Moves the swiped box one unit along z, away from the camera, so it passes behind
+                // the others.
+                boxTransform.position += Vector3.forward;
+                // Horizontal swipes are judged against the line's sides, vertical ones against the
+                // column.
+                subSidesCorrector = (e.isDimensionX ? line.sidesCorrector : column);
+                if (subSidesCorrector.isRightActive && e.isRightSwipe)
+                {
+                    subSidesCorrector.SetWin(true);
+                    AudioManager.Instance.PlaySoundShot(AudioManager.SOUND_ID_SWIPE);
+                    Game.currLevelScores--;
+                }
+                else if (subSidesCorrector.isLeftActive && !e.isRightSwipe)
+                {
+                    subSidesCorrector.SetWin(false);
+                    Game.currLevelScores--;
+                    AudioManager.Instance.PlaySoundShot(AudioManager.SOUND_ID_SWIPE);
+                }
+                else
+                {
+                    SwipeController.locked = true;
+                    subSidesCorrector.SetLose(false);
+                }
+            }
+            else
+            {
+                // Correct when the swiped side is active or the opposite side is inactive.
+                if (e.isRightSwipe == line.sidesCorrector.isRightActive || e.isRightSwipe != line.sidesCorrector.isLeftActive)
+                {
+                    // Time and the new-line countdown advance only when neither side is doubled.
+                    if (!line.sidesCorrector.isRightDoubled && !line.sidesCorrector.isLeftDoubled)
+                    {
+                        TimeTick.swipeTime += 5;
+                        if (Game.haveNewLines)
+                        {
+                            int num = Game.toNewLine - 1;
+                            Game.toNewLine = num;
+                            if (num <= 0)
+                            {
+                                // The swipe that brings the countdown to zero locks input and
+                                // marks this box to trigger the new line when its swipe ends.
+                                SwipeController.locked = true;
+                                isLast = true;
+                            }
+                        }
+                    }
+                    line.sidesCorrector.SetWin(e.isRightSwipe);
+                    Game.score++;
+                    TimeTick.Instance.UpdateText();
+                    TimeTick.Instance.TickTime();
+                    AudioManager.Instance.PlaySoundShot(AudioManager.SOUND_ID_SWIPE);
+                }
+                else
+                {
+                    SwipeController.locked = true;
+                    line.sidesCorrector.SetLose(false);
+                }
+            }
+            // The swipe animation runs on both win and lose; the outcome is acted on only when the
+            // box leaves the bounds.
+            StartCoroutine(Swipe(e.isRightSwipe, e.isDimensionX));
+        };
+        onEndSwipe += delegate (object o, SwipeEventArgs e)
+        {
+            if (Game.isLevelMode)
+            {
+                if (subSidesCorrector.isLose)
+                {
+                    Game.wonStars = 0;
+                    Game.Instance.GameOver();
+                }
+                else if (Game.currLevelScores <= 0)
+                {
+                    Game.Instance.GameOver();
+                }
+            }
+            else if (!line.sidesCorrector.isLose)
+            {
+                // Line update waits until the second box of the line has also finished; the first
+                // one only sets reachedEnd.
+                if (line.box.reachedEnd || line.doubleBox.reachedEnd)
+                {
+                    if (Game.haveNewLines && Game.toNewLine <= 0)
+                    {
+                        if (isLast)
+                        {
+                            SwipeController.locked = true;
+                            Game.Instance.AddNewLine();
+                        }
+                        // Returning here keeps oneLocked set, so the box stays unswipeable while
+                        // the new line is added.
+                        return;
+                    }
+                    line.UpdateLine();
+                }
+                reachedEnd = true;
+            }
+            else
+            {
+                Game.Instance.GameOver();
+            }
+            boxSwipeController.oneLocked = false;
+        };
+    }
+
+    public void Normalize()
+    {
+        StopAllCoroutines();
+        // Level mode allows all four directions; endless mode only left and right.
+        boxSwipeController.onlyLeftRight = !Game.isLevelMode;
+        boxSwipeController.oneLocked = false;
+        isLast = false;
+    }
+
+    private IEnumerator Swipe(bool _isRightSwipe, bool _isDimensionX)
+    {
+        if (_isDimensionX)
+        {
+            float _speed = _isRightSwipe ? 25f : -25f;
+            speedVector.y = 0;
+            // Moves until the box leaves the horizontal bounds; a box already outside ends at
+            // once.
+            while (UnityUtils.InBounds(boxTransform.position.x, Box.rightBoundsPoint))
+            {
+                speedVector.x = _speed * Time.deltaTime;
+                boxTransform.Translate(speedVector);
+                yield return null;
+            }
+        }
+        else
+        {
+            // isRightSwipe true on a vertical swipe means downward, so its speed is negative.
+            float _speed = _isRightSwipe ? -25f : 25f;
+            speedVector.x = 0;
+            while (boxTransform.position.y <= Box.topBoundsPoint && boxTransform.position.y >= Box.bottomBoundsPoint)
+            {
+                speedVector.y = _speed * Time.deltaTime;
+                boxTransform.Translate(speedVector);
+                yield return null;
+            }
+        }
+        // One args object is reused per box to avoid allocating on every swipe.
+        swipeArgs.isRightSwipe = _isRightSwipe;
+        swipeArgs.isDimensionX = _isDimensionX;
+        onEndSwipe(boxSwipeController, swipeArgs);
+        yield break;
+    }
+}
