@@ -99,7 +99,7 @@ public class AnimatorEvents : MonoBehaviour
             MenuManager.Instance.SetActiveEventSystem(true);
             // Only after a game over, once every transition has finished and the camera and AE
             // menu are active, the game screen is cleared and an ad may be shown.
-            if (Game.isGameOver)
+            if (Game.Game.isGameOver)
             {
                 if (StaticValues.mainCameraGO.activeSelf
                     && MenuManager.Instance.AEMenu.mainGO.activeSelf)
@@ -108,23 +108,23 @@ public class AnimatorEvents : MonoBehaviour
                     DesignManager.Instance.buttonTapToRestart.gameObject.SetActive(false);
                     TimeTick.Instance.ClearText();
                     TimeTick.Instance.ClearTimeMask();
-                    if (Game.isLevelMode)
+                    if (Game.Game.isLevelMode)
                     {
                         // The counters are reset to 10 levels or 6 games and decremented
                         // elsewhere. Input stays off while the ad plays and comes back in the
                         // finished callback.
-                        if (Game.toShowAdsLevels <= 0 && AdsScript.AdsIsReady(false))
+                        if (Game.Game.toShowAdsLevels <= 0 && AdsScript.AdsIsReady(false))
                         {
-                            Game.toShowAdsLevels = 10;
+                            Game.Game.toShowAdsLevels = 10;
                             MenuManager.Instance.SetActiveEventSystem(false);
                             AdsScript.SetFinishedAction(() => MenuManager.Instance.SetActiveEventSystem(true), false);
                             AdsScript.ShowAds(false);
                         }
                     }
                     else
-                        if (Game.toShowAds <= 0 && AdsScript.AdsIsReady(false))
+                        if (Game.Game.toShowAds <= 0 && AdsScript.AdsIsReady(false))
                         {
-                            Game.toShowAds = 6;
+                            Game.Game.toShowAds = 6;
                             MenuManager.Instance.SetActiveEventSystem(false);
                             AdsScript.SetFinishedAction(() => MenuManager.Instance.SetActiveEventSystem(true), false);
                             AdsScript.ShowAds(false);

@@ -254,6 +254,17 @@ public class AudioManager : MonoBehaviour
 
     #region CONTROLLING PLAYING
     /// <summary>
+    /// The sound switch: turns every sound off or on, as Start does, and saves the choice.
+    /// </summary>
+    public void SwitchSound()
+    {
+        soundON = !soundON;
+        SwipeMusic(!soundON);
+        gameObject.SetActive(soundON);
+        SaveManager.SaveMain();
+    }
+
+    /// <summary>
     /// Выключает или включает музыку
     /// </summary>
     /// <param name="_isDown">true to off</param>

@@ -54,7 +54,7 @@ public class Box : MonoBehaviour
         {
             // Blocks further swipes on this box until the end-of-swipe handler clears it.
             boxSwipeController.oneLocked = true;
-            if (Game.isLevelMode)
+            if (Game.Game.isLevelMode)
             {
                 // Moves the swiped box one unit along z, away from the camera, so it passes behind
                 // the others.
@@ -66,12 +66,12 @@ public class Box : MonoBehaviour
                 {
                     subSidesCorrector.SetWin(true);
                     AudioManager.Instance.PlaySoundShot(AudioManager.SOUND_ID_SWIPE);
-                    Game.currLevelScores--;
+                    Game.Game.currLevelScores--;
                 }
                 else if (subSidesCorrector.isLeftActive && !e.isRightSwipe)
                 {
                     subSidesCorrector.SetWin(false);
-                    Game.currLevelScores--;
+                    Game.Game.currLevelScores--;
                     AudioManager.Instance.PlaySoundShot(AudioManager.SOUND_ID_SWIPE);
                 }
                 else
@@ -89,10 +89,10 @@ public class Box : MonoBehaviour
                     if (!line.sidesCorrector.isRightDoubled && !line.sidesCorrector.isLeftDoubled)
                     {
                         TimeTick.swipeTime += 5;
-                        if (Game.haveNewLines)
+                        if (Game.Game.haveNewLines)
                         {
-                            int num = Game.toNewLine - 1;
-                            Game.toNewLine = num;
+                            int num = Game.Game.toNewLine - 1;
+                            Game.Game.toNewLine = num;
                             if (num <= 0)
                             {
                                 // The swipe that brings the countdown to zero locks input and
@@ -103,7 +103,7 @@ public class Box : MonoBehaviour
                         }
                     }
                     line.sidesCorrector.SetWin(e.isRightSwipe);
-                    Game.score++;
+                    Game.Game.score++;
                     TimeTick.Instance.UpdateText();
                     TimeTick.Instance.TickTime();
                     AudioManager.Instance.PlaySoundShot(AudioManager.SOUND_ID_SWIPE);
@@ -120,16 +120,16 @@ public class Box : MonoBehaviour
         };
         onEndSwipe += delegate (object o, SwipeEventArgs e)
         {
-            if (Game.isLevelMode)
+            if (Game.Game.isLevelMode)
             {
                 if (subSidesCorrector.isLose)
                 {
-                    Game.wonStars = 0;
-                    Game.Instance.GameOver();
+                    Game.Game.wonStars = 0;
+                    Game.Game.Instance.GameOver();
                 }
-                else if (Game.currLevelScores <= 0)
+                else if (Game.Game.currLevelScores <= 0)
                 {
-                    Game.Instance.GameOver();
+                    Game.Game.Instance.GameOver();
                 }
             }
             else if (!line.sidesCorrector.isLose)
@@ -138,12 +138,12 @@ public class Box : MonoBehaviour
                 // one only sets reachedEnd.
                 if (line.box.reachedEnd || line.doubleBox.reachedEnd)
                 {
-                    if (Game.haveNewLines && Game.toNewLine <= 0)
+                    if (Game.Game.haveNewLines && Game.Game.toNewLine <= 0)
                     {
                         if (isLast)
                         {
                             SwipeController.locked = true;
-                            Game.Instance.AddNewLine();
+                            Game.Game.Instance.AddNewLine();
                         }
                         // Returning here keeps oneLocked set, so the box stays unswipeable while
                         // the new line is added.
@@ -155,7 +155,7 @@ public class Box : MonoBehaviour
             }
             else
             {
-                Game.Instance.GameOver();
+                Game.Game.Instance.GameOver();
             }
             boxSwipeController.oneLocked = false;
         };
@@ -165,7 +165,7 @@ public class Box : MonoBehaviour
     {
         StopAllCoroutines();
         // Level mode allows all four directions; endless mode only left and right.
-        boxSwipeController.onlyLeftRight = !Game.isLevelMode;
+        boxSwipeController.onlyLeftRight = !Game.Game.isLevelMode;
         boxSwipeController.oneLocked = false;
         isLast = false;
     }

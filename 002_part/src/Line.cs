@@ -52,7 +52,7 @@ public class Line : MonoBehaviour
         {
             lineScale.y = _scale;
             boxHalfSizeX = Box.boxHalfSpriteSize * _scale;
-            boxRange = Game.gameField.width / 2 - boxHalfSizeX;
+            boxRange = Game.Game.gameField.width / 2 - boxHalfSizeX;
         }
 
         // The line is scaled on y only, so the boxes would be squashed. Each box gets the scale on
@@ -83,8 +83,8 @@ public class Line : MonoBehaviour
         {
             // Splits the free width into three equal gaps around two boxes. Example: width 8, half
             // size 0.5 gives (8 - 2) / 3 = 2, so box centres sit at x + 2.5 and x + 5.5.
-            float _boxOffset = (Game.gameField.width - boxHalfSizeX * 4) / 3;
-            boxPosition.x = Game.gameField.x + _boxOffset + boxHalfSizeX;
+            float _boxOffset = (Game.Game.gameField.width - boxHalfSizeX * 4) / 3;
+            boxPosition.x = Game.Game.gameField.x + _boxOffset + boxHalfSizeX;
             // The box toward the active side is drawn at z 1 and the other at z 0, which decides
             // which one renders on top.
             boxPosition.z = sidesCorrector.isRightActive ? 1 : 0;

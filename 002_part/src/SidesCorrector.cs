@@ -61,7 +61,7 @@ public class SidesCorrector : MonoBehaviour
         isRightDoubled = _rightNum > 1;
         isLeftDoubled = _leftNum > 1;
         // The side ids are added straight into the level score, so a doubled side counts for more.
-        Game.currLevelScores += _leftNum + _rightNum;
+        Game.Game.currLevelScores += _leftNum + _rightNum;
         isLose = false;
     }
 
@@ -150,7 +150,7 @@ public class SidesCorrector : MonoBehaviour
 		isRightActive = Random.Range(0, 2) == 0;
         isLeftActive = !isRightActive;
 
-        if (Game.canDouble)
+        if (Game.Game.canDouble)
         {
             if (isLeftActive)
             {
