@@ -78,7 +78,7 @@ public static class Scene
             _sounds[i] = new Sound { name = SOUNDS[i], clip = new AudioClip(SOUNDS[i]) };
         }
         Set(audioManager, "sounds", _sounds);
-        new GameObject("Ads").AddComponent<AdsScript>();
+        new GameObject("AdsScript").AddComponent<AdsScript>();
 
         // The screen: the time bar, the menus, the rate panel and the preview
         Transform _canvas = UI("Canvas", null, 1080, 1920, typeof(Canvas)).transform;

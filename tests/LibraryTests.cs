@@ -96,7 +96,8 @@ namespace Tests
                 }
                 else
                 {
-                    Assert.True(i >= 2 && (_slot < 2 ? _value > _slot : _value < _slot));
+                    // Every run of the forced value is as long as the limit allows.
+                    Assert.True(_run == 2 && (_slot < 2 ? _value > _slot : _value < _slot));
                     _run = 0;
                 }
             }

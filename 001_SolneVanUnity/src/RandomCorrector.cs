@@ -125,10 +125,13 @@ namespace SolneVan.Unity
 						usedCount = 0;
 					} // if
 
-					// rand number has a new value
+					// rand number has a new value, which starts a new run
+					if (_currNum != currRandElem)
+					{
+						usedCount = 0;
+					} // if
 					currRandElem = _currNum;
-					// Counts consecutive picks of the same value; reset to 0 when the repeat limit
-					// forces a new value.
+					// Counts consecutive picks of the same value.
 					usedCount++;
 
 					// set back old probabilities
