@@ -228,7 +228,7 @@ public static class Scene
         OnClick(_tapToRestart, _menuManager.ShowAEMenu);
         OnClick(_play, _game.PlayEndless);
         OnClick(_levelsButton, () => _mainMenu.SwitchWithDeactivate("Levels"), _scrollSnap.GoToStart);
-        OnClick(_shopButton, () => _mainMenu.SwitchWithDeactivate("Shop"), _shop.CheckAll, _shop.BackToStartItemsSR);
+        OnClick(_shopButton, () => _mainMenu.SwitchWithDeactivate("Shop"), () => _shop.UpdateText(false), _shop.CheckAll, _shop.BackToStartItemsSR);
         OnClick(_fortuneButton, () => _mainMenu.SwitchWithDeactivate("Fortune"), _fortune.UpdateText);
         OnClick(_achievements, _playServices.ShowAchievements);
         OnClick(_leaderboard, _playServices.ShowLeaderboard);

@@ -168,10 +168,9 @@ public class TimeTick : MonoBehaviour
                 Game.LevelData.wonStarsCount += (ushort)(Game.Game.wonStars - oldStarsCount);
 
                 int levelPrize = 0;
-                // Splits levels into two prize halves by length. With 40 levels, level index 20
-                // gives (19)/20 = 0, so the first index of the second half still counts as group
-                // 0, and level 0 gives -1/20 = 0.
-                int prizeGroupID = (Game.Game.currLevel - 1) / (StaticValues.levelsData.levels.Length / 2);
+                // Splits levels into two prize halves by length: with 40 levels, indexes 0 to 19
+                // pay the first half's prizes and 20 to 39 the second's.
+                int prizeGroupID = Game.Game.currLevel / (StaticValues.levelsData.levels.Length / 2);
                 // Only stars beyond the previous best earn coins, so replaying the same result
                 // pays nothing.
                 for (int i = oldStarsCount; i < Game.Game.wonStars; i++)
@@ -252,7 +251,7 @@ public class TimeTick : MonoBehaviour
             yield return waitWFSStars;
         }
 
-        int prizeGroupID = (Game.Game.currLevel - 1) / (StaticValues.levelsData.levels.Length / 2);
+        int prizeGroupID = Game.Game.currLevel / (StaticValues.levelsData.levels.Length / 2);
 
         for (int i = _oldStarsCount; i < Game.Game.wonStars; i++)
         {            
@@ -424,6 +423,8 @@ public class TimeTick : MonoBehaviour
         yield return waitWWTransitionStep1;
         yield return waitWWTransitionStep2;
 
+        // No timer runs here, but a level's time still counts from now.
+        startTime = Time.time;
         SwipeController.locked = false;
     }
 }
