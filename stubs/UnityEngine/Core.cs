@@ -58,11 +58,6 @@ namespace UnityEngine
             return !(_first == _second);
         }
 
-        public static implicit operator bool(Object _object)
-        {
-            return _object != null;
-        }
-
         public override bool Equals(object _other)
         {
             return this == (_other as Object);
@@ -81,10 +76,6 @@ namespace UnityEngine
         private bool m_activeSelf = true;
 
         public Transform transform { get; private set; }
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         /// <summary>
         /// A RectTransform among the types makes it a UI object.
@@ -108,11 +99,6 @@ namespace UnityEngine
         internal override bool IsDestroyed
         {
             get { return destroyed; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf

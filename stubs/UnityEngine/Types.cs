@@ -24,7 +24,6 @@ namespace UnityEngine
         public static Vector2 up { get { return new Vector2(0, 1); } }
 
         public static Vector2 operator *(Vector2 _vector, float _scale) { return new Vector2(_vector.x * _scale, _vector.y * _scale); }
-        public static Vector2 operator +(Vector2 _first, Vector2 _second) { return new Vector2(_first.x + _second.x, _first.y + _second.y); }
         public static implicit operator Vector3(Vector2 _vector) { return new Vector3(_vector.x, _vector.y, 0); }
         public static implicit operator Vector2(Vector3 _vector) { return new Vector2(_vector.x, _vector.y); }
 
@@ -90,16 +89,13 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Abs(float _value) { return Math.Abs(_value); }
-        public static float Min(float _first, float _second) { return Math.Min(_first, _second); }
         public static float Clamp01(float _value) { return Math.Clamp(_value, 0f, 1f); }
         public static float Lerp(float _from, float _to, float _t) { return _from + (_to - _from) * Clamp01(_t); }
     }
 
     public static class Random
     {
-        private static System.Random m_random = new System.Random();
-
-        public static void InitState(int _seed) { m_random = new System.Random(_seed); }
+        private static readonly System.Random m_random = new System.Random();
 
         /// <summary>
         /// _max is excluded.
