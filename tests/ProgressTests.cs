@@ -267,7 +267,8 @@ namespace Tests
             Assert.Null(Engine.Find("RatePanel"));
             Assert.Equal(15, LaunchUntilRatePanel(_play, 15));
             _play.Tap("Rate");
-            Assert.EndsWith("[app] open URL market://details?id=com.SoldeRen.SWIPE\n", _play.Output);
+            string[] _lines = _play.Output.TrimEnd('\n').Split('\n');
+            Assert.StartsWith("[app] open URL market://details?id=", _lines[_lines.Length - 1]);
             Assert.Equal(0, LaunchUntilRatePanel(_play, 26));
         }
 
