@@ -157,6 +157,24 @@ namespace Tests
             }
         }
 
+        // A fade on an object that has never been active wakes it first, then runs.
+        [Fact]
+        public void Fades_WakeAnObjectNeverActive()
+        {
+            Engine.Unload();
+            CanvasGroupHiderController _group = new GameObject("Faded", typeof(CanvasGroupHiderController)).GetComponent<CanvasGroupHiderController>();
+            TextAnimationsController _text = new GameObject("FadedText", typeof(TextAnimationsController)).GetComponent<TextAnimationsController>();
+            _group.gameObject.SetActive(false);
+            _text.gameObject.SetActive(false);
+            Engine.Load();
+            _group.UseHider(false);
+            _text.UseShowHide();
+            Engine.Wait(1.5f);
+            Assert.Equal(1f, _group.canvasGroup.alpha);
+            Assert.Equal(1f, _text.text.color.a);
+            Engine.Unload();
+        }
+
         [Theory]
         [InlineData(true, 100, 0, true, true)]
         [InlineData(true, -100, 0, false, true)]

@@ -112,6 +112,14 @@ namespace Tests
             _play.Tap("ShopMenu/Back");
             Relaunch(_play);
             _play.Find("AudioManager");
+
+            // A delayed loop that is ended leaves its sound unlooped.
+            AudioManager.Instance.SetLoop("Swipe", true);
+            AudioManager.Instance.PlaySoundDelayed("Swipe", 0.5f);
+            Engine.Wait(1.2f);
+            AudioManager.Instance.SetLoop("Swipe", false);
+            Engine.Wait(1);
+            Assert.False(_play.Find("Sound_Swipe").GetComponent<AudioSource>().loop);
         }
 
         // Job 9: coins, ads left, the used spin, sound off and a bought design stay.

@@ -38,17 +38,20 @@ public abstract class AnimationsControllerBase : MonoBehaviour
     protected IEnumerator hiderIE;
 
     /// <summary>
-    /// Stops the previous fade before building a new one, so two fades never fight over the alpha;
-    /// the subclass is expected to start hiderIE.
+    /// Activates the object first, which wakes one that has never been active so its subclass has
+    /// its component and handler. Stops the previous fade before building a new one, so two fades
+    /// never fight over the alpha; the subclass is expected to start hiderIE.
     /// </summary>
     public virtual void UseHider(bool _isHiding)
     {
+        gameObject.SetActive(true);
         if (hiderIE != null) StopCoroutine(hiderIE);
         hiderIE = LerpIE(_isHiding);
     }
 
     public virtual void UseShowHide()
     {
+        gameObject.SetActive(true);
         if (hiderIE != null) StopCoroutine(hiderIE);
         hiderIE = ShowHideIE();
     }
@@ -102,8 +105,8 @@ public class CanvasGroupHiderController : AnimationsControllerBase
     private void Awake()
     {
         canvasGroup = GetComponent<CanvasGroup>();
-        // Subscribed in Awake so the handler exists before any UseHider or UseShowHide call sets
-        // HidingAlpha.
+        // Subscribed in Awake, which the base Use methods' activation runs at the latest, so the
+        // handler exists before HidingAlpha is set.
         onAlphaChanged += CanvasGroupHiderController_onAlphaChanged;
     }
 
@@ -116,8 +119,8 @@ public class CanvasGroupHiderController : AnimationsControllerBase
     {
         base.UseHider(_isHiding);
 
-        // Sets the starting alpha before activating, so the object never shows a frame at its old
-        // alpha.
+        // Sets the starting alpha in the same call as the activation, so the object never shows a
+        // frame at its old alpha.
         HidingAlpha = _isHiding ? maxAlpha : 0;
         canvasGroup.gameObject.SetActive(true);
         StartCoroutine(hiderIE);

@@ -208,11 +208,16 @@ public class AudioManager : MonoBehaviour
         {
             sounds[_id].Stop();
             // Stopping a looped sound restores its source loop flag, which PlayDelayedLoopIE had
-            // cleared. StopAllCoroutines also ends every other delayed loop still running.
+            // cleared. StopAllCoroutines also ends every other delayed loop still running, so
+            // their flags are restored too.
             if (sounds[_id].Looped)
             {
                 sounds[_id].SetSourceLoop(true);
                 StopAllCoroutines();
+                for (int i = 0; i < sounds.Length; i++)
+                {
+                    sounds[i].SetSourceLoop(sounds[i].Looped);
+                }
             }
         }
     }
@@ -296,7 +301,7 @@ public class AudioManager : MonoBehaviour
             sounds[_soundID].PlayShot();
             yield return _wfs;
         }
-        sounds[_soundID].SetSourceLoop(true);
+        sounds[_soundID].SetSourceLoop(sounds[_soundID].Looped);
     }
     #endregion
 }

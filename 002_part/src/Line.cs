@@ -174,6 +174,9 @@ public class Line : MonoBehaviour
         _tempScale.y = 0;
         lineTransform.localScale = _tempScale;
         GenerateLine();
+        // GenerateLine unlocks the boxes; they stay locked until the line has regrown.
+        box.boxSwipeController.oneLocked = true;
+        doubleBox.boxSwipeController.oneLocked = true;
         sidesCorrector.SetLine();
 		while (_tempScale.y < lineScale.y)
 		{

@@ -83,7 +83,9 @@ public class ScrollSnap : MonoBehaviour
     public void GoToStart()
     {
         StopAllCoroutines();
+        Switch(true);
         currElem = isReversed ? elemsCount : 0;
+        Switch(false);
         if (isVertical)
             scrollRect.verticalNormalizedPosition = isReversed ? 1 : 0;
         else
@@ -93,7 +95,9 @@ public class ScrollSnap : MonoBehaviour
     public void GoToEnd()
     {
         StopAllCoroutines();
+        Switch(true);
         currElem = isReversed ? 0 : elemsCount;
+        Switch(false);
         if (isVertical)
             scrollRect.verticalNormalizedPosition = isReversed ? 0 :1;
         else

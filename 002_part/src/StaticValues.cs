@@ -37,6 +37,7 @@ public class StaticValues : MonoBehaviour
         // it; this blocks the main thread.
         while(loader.isDone == false) { }
         levelsData = JsonUtility.FromJson<LevelsData>(loader.text);
+        loader.Dispose();
 
         // Runs before loading saves, which rely on levels holding their final length.
         levelsData.NormalizeData();

@@ -186,7 +186,7 @@ namespace UnityEngine
     /// <summary>
     /// Reads a local file at once.
     /// </summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public readonly bool isDone = true;
         public readonly string text;
@@ -195,6 +195,8 @@ namespace UnityEngine
         {
             text = File.ReadAllText(_url.Replace("file://", ""));
         }
+
+        public void Dispose() { }
     }
 
     public class Sprite : Object
