@@ -44,10 +44,10 @@ public class Box : MonoBehaviour
         boxSwipeController = GetComponent<SwipeController>();
         // Sprite size is measured once for all boxes and shared with Line; a sprite with zero
         // height would be remeasured each Awake.
-        if (Box.boxHalfSpriteSize == 0f)
+        if (boxHalfSpriteSize == 0f)
         {
-            Box.boxHalfSpriteSize = GetComponent<SpriteRenderer>().sprite.bounds.size.y / 2f;
-            Line.boxHalfSizeX = Box.boxHalfSpriteSize;
+            boxHalfSpriteSize = GetComponent<SpriteRenderer>().sprite.bounds.size.y / 2f;
+            Line.boxHalfSizeX = boxHalfSpriteSize;
         }
         line = GetComponentInParent<Line>();
         boxSwipeController.onSwipe += delegate (object o, SwipeEventArgs e)
@@ -88,12 +88,10 @@ public class Box : MonoBehaviour
                     // Time and the new-line countdown advance only when neither side is doubled.
                     if (!line.sidesCorrector.isRightDoubled && !line.sidesCorrector.isLeftDoubled)
                     {
-                        TimeTick.swipeTime += 5;
+                        TimeTick.swipeTime += TIME_SPEED_INCREMENTOR;
                         if (Game.Game.haveNewLines)
                         {
-                            int num = Game.Game.toNewLine - 1;
-                            Game.Game.toNewLine = num;
-                            if (num <= 0)
+                            if (--Game.Game.toNewLine <= 0)
                             {
                                 // The swipe that brings the countdown to zero locks input and
                                 // marks this box to trigger the new line when its swipe ends.
@@ -174,11 +172,11 @@ public class Box : MonoBehaviour
     {
         if (_isDimensionX)
         {
-            float _speed = _isRightSwipe ? 25f : -25f;
+            float _speed = _isRightSwipe ? SWIPE_SPEED : -SWIPE_SPEED;
             speedVector.y = 0;
             // Moves until the box leaves the horizontal bounds; a box already outside ends at
             // once.
-            while (UnityUtils.InBounds(boxTransform.position.x, Box.rightBoundsPoint))
+            while (UnityUtils.InBounds(boxTransform.position.x, rightBoundsPoint))
             {
                 speedVector.x = _speed * Time.deltaTime;
                 boxTransform.Translate(speedVector);
@@ -188,9 +186,9 @@ public class Box : MonoBehaviour
         else
         {
             // isRightSwipe true on a vertical swipe means downward, so its speed is negative.
-            float _speed = _isRightSwipe ? -25f : 25f;
+            float _speed = _isRightSwipe ? -SWIPE_SPEED : SWIPE_SPEED;
             speedVector.x = 0;
-            while (boxTransform.position.y <= Box.topBoundsPoint && boxTransform.position.y >= Box.bottomBoundsPoint)
+            while (boxTransform.position.y <= topBoundsPoint && boxTransform.position.y >= bottomBoundsPoint)
             {
                 speedVector.y = _speed * Time.deltaTime;
                 boxTransform.Translate(speedVector);
@@ -201,6 +199,5 @@ public class Box : MonoBehaviour
         swipeArgs.isRightSwipe = _isRightSwipe;
         swipeArgs.isDimensionX = _isDimensionX;
         onEndSwipe(boxSwipeController, swipeArgs);
-        yield break;
     }
 }

@@ -25,7 +25,7 @@ public class FortuneManager : MonoBehaviour
     static readonly int[] PRIZES = new int[] { 1000, 10, 25, 500, 10, 100, 25, 50 };
 
     private const byte PRIZES_COUNT = 8;
-    private const float WHEEL_PIECE_ANGLE = 360f / 8;
+    private const float WHEEL_PIECE_ANGLE = 360f / PRIZES_COUNT;
     private const float WHEEL_PIECE_ANGLE_HALF = WHEEL_PIECE_ANGLE / 2f;
     /// <summary>
     /// Sector centres are 45 degrees apart starting at 22.5, so sector i is centred at 22.5 + 45 *

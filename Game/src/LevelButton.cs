@@ -11,9 +11,9 @@ public class LevelButton : MonoBehaviour
     private const int LEVELS_COUNT = 40;
     private const int STARS_IN_LEVEL = 3;
     /// <summary>
-    /// Equals LEVELS_COUNT times STARS_IN_LEVEL; keep in step with the level data length.
+    /// Keep LEVELS_COUNT in step with the level data length.
     /// </summary>
-    private const int STARS_COUNT = 120;
+    private const int STARS_COUNT = LEVELS_COUNT * STARS_IN_LEVEL;
 
     private static LevelButton currentLevelButton;
     private static Text gotStarsText;

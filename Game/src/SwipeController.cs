@@ -27,7 +27,7 @@ public class SwipeController : MonoBehaviour
 
     private static readonly SwipeEventArgs swipeRight = new SwipeEventArgs(true, true);
 
-    public event SwipeController.SwipeEventHandler onSwipe;
+    public event SwipeEventHandler onSwipe;
 
     public void ClearAllEvents()
     {
@@ -38,7 +38,7 @@ public class SwipeController : MonoBehaviour
     {
         // A press while globally locked marks the gesture as spent, so neither drag nor release
         // can fire it later; the flag resets only on mouse up.
-        if (SwipeController.locked)
+        if (locked)
         {
             isDragged = true;
             return;
@@ -48,23 +48,23 @@ public class SwipeController : MonoBehaviour
 
     private void OnMouseDrag()
     {
-        if (!oneLocked && !isDragged && !SwipeController.locked)
+        if (!oneLocked && !isDragged && !locked)
         {
             if (onlyLeftRight)
             {
                 offsetSwipe.x = Input.mousePosition.x - startSwipe.x;
                 // Fires as soon as the pointer passes SWIPE_OFFSET (40 pixels) from the press
                 // point, e.g. start x 100 to x 141 is a right swipe, without waiting for release.
-                if (offsetSwipe.x > 40f)
+                if (offsetSwipe.x > SWIPE_OFFSET)
                 {
                     // Throws if no handler is attached, e.g. after ClearAllEvents.
-                    onSwipe(this, SwipeController.swipeRight);
+                    onSwipe(this, swipeRight);
                     isDragged = true;
                     return;
                 }
-                if (offsetSwipe.x < -40f)
+                if (offsetSwipe.x < -SWIPE_OFFSET)
                 {
-                    onSwipe(this, SwipeController.swipeLeft);
+                    onSwipe(this, swipeLeft);
                     isDragged = true;
                     return;
                 }
@@ -74,29 +74,29 @@ public class SwipeController : MonoBehaviour
                 // Horizontal is tested before vertical, so a diagonal drag past 40 on both axes
                 // counts as left or right.
                 offsetSwipe = Input.mousePosition - startSwipe;
-                if (offsetSwipe.x > 40f)
+                if (offsetSwipe.x > SWIPE_OFFSET)
                 {
-                    onSwipe(this, SwipeController.swipeRight);
+                    onSwipe(this, swipeRight);
                     isDragged = true;
                     return;
                 }
-                if (offsetSwipe.x < -40f)
+                if (offsetSwipe.x < -SWIPE_OFFSET)
                 {
-                    onSwipe(this, SwipeController.swipeLeft);
+                    onSwipe(this, swipeLeft);
                     isDragged = true;
                     return;
                 }
-                if (offsetSwipe.y > 40f)
+                if (offsetSwipe.y > SWIPE_OFFSET)
                 {
-                    onSwipe(this, SwipeController.swipeTop);
+                    onSwipe(this, swipeTop);
                     isDragged = true;
                     return;
                 }
-                if (offsetSwipe.y < -40f)
+                if (offsetSwipe.y < -SWIPE_OFFSET)
                 {
                     // Upward screen movement maps to swipeTop (isRightSwipe false), downward to
                     // swipeBottom (true).
-                    onSwipe(this, SwipeController.swipeBottom);
+                    onSwipe(this, swipeBottom);
                     isDragged = true;
                 }
             }
@@ -107,7 +107,7 @@ public class SwipeController : MonoBehaviour
     {
         // A short tap or drag below the threshold still produces a swipe on release, taken from
         // the sign of the offset; zero horizontal offset counts as left.
-        if (!oneLocked && !isDragged && !SwipeController.locked)
+        if (!oneLocked && !isDragged && !locked)
         {
             if (onlyLeftRight)
             {
@@ -117,8 +117,8 @@ public class SwipeController : MonoBehaviour
             {
                 offsetSwipe = Input.mousePosition - startSwipe;
                 // The larger axis wins; equal magnitudes fall to the vertical branch.
-                bool flag = Mathf.Abs(offsetSwipe.x) > Mathf.Abs(offsetSwipe.y);
-                onSwipe(this, new SwipeEventArgs(flag ? (offsetSwipe.x > 0f) : (offsetSwipe.y < 0f), flag));
+                bool _isDimensionX = Mathf.Abs(offsetSwipe.x) > Mathf.Abs(offsetSwipe.y);
+                onSwipe(this, new SwipeEventArgs(_isDimensionX ? (offsetSwipe.x > 0f) : (offsetSwipe.y < 0f), _isDimensionX));
             }
         }
         // Reset unconditionally so the next press starts a fresh gesture even after a lock.

@@ -14,7 +14,7 @@ public class SwipeEventArgs : EventArgs
 
     public SwipeEventArgs(bool _isRightSwipe, bool _isDimensionX)
     {
-        this.isRightSwipe = _isRightSwipe;
-        this.isDimensionX = _isDimensionX;
+        isRightSwipe = _isRightSwipe;
+        isDimensionX = _isDimensionX;
     }
 }
