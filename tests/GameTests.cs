@@ -73,7 +73,7 @@ namespace Tests
                 Assert.Contains("[sound] R\n[sound] U\n[sound] N\n[sound] GameStart", _play.Output.Replace("\r", ""));
                 _play.Swipe("Line0/Box", _line.sidesCorrector.isRightActive ? 100 : -100, 0);
                 Assert.Equal("1", _play.Find("TimeText").GetComponent<UnityEngine.UI.Text>().text);
-                Assert.Equal(TimeTick.START_SWIPE_TIME_SPEED + 5, TimeTick.swipeTime);
+                Assert.Equal(TimeTick.START_SWIPE_TIME_SPEED + 5, TimeTick.swipeTimeSpeed);
                 // Nothing more is swiped: the time runs out.
                 Engine.Wait(3);
                 Assert.True(Game.Game.isGameOver);
@@ -104,12 +104,12 @@ namespace Tests
                 _line.sidesCorrector.SetLevelSides(0, 2);
                 _line.doubleBox.gameObject.SetActive(true);
                 _line.doubleBox.reachedEnd = false;
-                int _speed = TimeTick.swipeTime;
+                int _speed = TimeTick.swipeTimeSpeed;
                 _play.Swipe("Line0/Box", 100, 0, 0.1f);
                 Assert.True(_line.sidesCorrector.isRightActive && !_line.sidesCorrector.isRightDoubled);
-                Assert.Equal(_speed, TimeTick.swipeTime);
+                Assert.Equal(_speed, TimeTick.swipeTimeSpeed);
                 _play.Swipe("Line0/DoubleBox", 100, 0, 0.1f);
-                Assert.Equal(_speed + 5, TimeTick.swipeTime);
+                Assert.Equal(_speed + 5, TimeTick.swipeTimeSpeed);
                 Assert.Equal(12, Game.Game.score);
                 Assert.Equal(9, Game.Game.toNewLine);
                 Assert.False(Game.Game.isGameOver);

@@ -88,7 +88,7 @@ public class Box : MonoBehaviour
                     // Time and the new-line countdown advance only when neither side is doubled.
                     if (!line.sidesCorrector.isRightDoubled && !line.sidesCorrector.isLeftDoubled)
                     {
-                        TimeTick.swipeTime += TIME_SPEED_INCREMENTOR;
+                        TimeTick.swipeTimeSpeed += TIME_SPEED_INCREMENTOR;
                         if (Game.Game.haveNewLines)
                         {
                             if (--Game.Game.toNewLine <= 0)

@@ -74,7 +74,7 @@ namespace Game
             score = 0;
             wonStars = 3;
             currLevelScores = 0;
-            TimeTick.swipeTime = TimeTick.START_SWIPE_TIME_SPEED;
+            TimeTick.swipeTimeSpeed = TimeTick.START_SWIPE_TIME_SPEED;
             DesignManager.Instance.buttonTapToRestart.gameObject.SetActive(false);
             DesignManager.Instance.SetArrowsActive(_isLevelMode);
 

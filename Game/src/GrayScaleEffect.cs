@@ -8,7 +8,7 @@ public class GrayScaleEffect : MonoBehaviour
     public static bool isGray = false;
 
     [SerializeField] [Range(0,1)] float grayTopPoint;
-    static float _GrayscalePower;
+    static float grayscalePower;
     [SerializeField] Shader grayShader;
     Material grayMaterial;
     [SerializeField] float graySpeed = 2;
@@ -36,9 +36,9 @@ public class GrayScaleEffect : MonoBehaviour
         isGray = false;
         // Starts from the ends of the range: fully gray when enabled, plain when not, then fades
         // the other way.
-        _GrayscalePower = enabled ? grayTopPoint : 0;
+        grayscalePower = enabled ? grayTopPoint : 0;
 
-        StartCoroutine(enabled == true ? GrayDown() : GrayUp());
+        StartCoroutine(enabled ? GrayDown() : GrayUp());
     }
 
     public void ResetEffect()
@@ -46,8 +46,8 @@ public class GrayScaleEffect : MonoBehaviour
         StopAllCoroutines();
 
         isGray = false;
-        _GrayscalePower = 0;
-        grayMaterial.SetFloat("_GrayscalePower", _GrayscalePower);
+        grayscalePower = 0;
+        grayMaterial.SetFloat("_GrayscalePower", grayscalePower);
         enabled = false;
     }
 
@@ -55,33 +55,33 @@ public class GrayScaleEffect : MonoBehaviour
     {
         // Enabling runs OnRenderImage, so the blit only costs while the effect is in use.
         enabled = true;
-        while (_GrayscalePower < grayTopPoint)
+        while (grayscalePower < grayTopPoint)
         {
-            grayMaterial.SetFloat("_GrayscalePower", _GrayscalePower);
+            grayMaterial.SetFloat("_GrayscalePower", grayscalePower);
 
-            _GrayscalePower += graySpeed * Time.deltaTime;
+            grayscalePower += graySpeed * Time.deltaTime;
 
             yield return null;
         }
 
-        _GrayscalePower = grayTopPoint;
-        grayMaterial.SetFloat("_GrayscalePower", _GrayscalePower);
+        grayscalePower = grayTopPoint;
+        grayMaterial.SetFloat("_GrayscalePower", grayscalePower);
         isGray = true;
     }
 
     IEnumerator GrayDown()
     {
-        while(_GrayscalePower > 0)
+        while(grayscalePower > 0)
         {
-            grayMaterial.SetFloat("_GrayscalePower", _GrayscalePower);
+            grayMaterial.SetFloat("_GrayscalePower", grayscalePower);
 
-            _GrayscalePower -= graySpeed * Time.deltaTime;
+            grayscalePower -= graySpeed * Time.deltaTime;
 
             yield return null;
         }
 
-        _GrayscalePower = 0;
-        grayMaterial.SetFloat("_GrayscalePower", _GrayscalePower);
+        grayscalePower = 0;
+        grayMaterial.SetFloat("_GrayscalePower", grayscalePower);
         // Disabling after the fade stops the blit once the image is plain again.
         enabled = false;
     }

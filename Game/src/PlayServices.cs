@@ -142,7 +142,7 @@ public class PlayServices : MonoBehaviour
     {
         if (PlayGamesPlatform.Instance.IsAuthenticated())
         {
-            PlayGamesPlatform.Instance.ReportScore(score, "YOUR_LEADERBOARD_ID", (System.Action<bool>)null);
+            PlayGamesPlatform.Instance.ReportScore(score, "YOUR_LEADERBOARD_ID", null);
         }
     }
 

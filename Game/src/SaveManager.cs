@@ -57,27 +57,27 @@ public static class SaveManager
 
         // Index 0 is written before the loop so that '%' only goes between values; an empty design
         // array would throw here.
-        int t = DesignManager.Instance.boxDesigns.Length;
+        int count = DesignManager.Instance.boxDesigns.Length;
         saveBuilder.BuildChar(DesignManager.Instance.boxDesigns[0].isOpened);
-        for (int i = 1; i < t; i++)
+        for (int i = 1; i < count; i++)
         {
             saveBuilder.Append(VALUE_SEPARATOR);
             saveBuilder.BuildChar(DesignManager.Instance.boxDesigns[i].isOpened);
         }
         saveBuilder.Append(DATA_SEPARATOR);
 
-        t = DesignManager.Instance.timeDesigns.Length;
+        count = DesignManager.Instance.timeDesigns.Length;
         saveBuilder.BuildChar(DesignManager.Instance.timeDesigns[0].isOpened);
-        for (int i = 1; i < t; i++)
+        for (int i = 1; i < count; i++)
         {
             saveBuilder.Append(VALUE_SEPARATOR);
             saveBuilder.BuildChar(DesignManager.Instance.timeDesigns[i].isOpened);
         }
         saveBuilder.Append(DATA_SEPARATOR);
 
-        t = DesignManager.Instance.backgroundAndSidesDesigns.Length;
+        count = DesignManager.Instance.backgroundAndSidesDesigns.Length;
         saveBuilder.BuildChar(DesignManager.Instance.backgroundAndSidesDesigns[0].isOpened);
-        for (int i = 1; i < t; i++)
+        for (int i = 1; i < count; i++)
         {
             saveBuilder.Append(VALUE_SEPARATOR);
             saveBuilder.BuildChar(DesignManager.Instance.backgroundAndSidesDesigns[i].isOpened);
@@ -92,10 +92,10 @@ public static class SaveManager
 
         // Best times are written as float text of any length, while won stars take one character
         // per level, matching the loads below.
-        int t = StaticValues.levelsData.levels.Length;
+        int count = StaticValues.levelsData.levels.Length;
 
         saveBuilder.Append(StaticValues.levelsData.levels[0].bestTime);
-        for (int i = 1; i < t; i++)
+        for (int i = 1; i < count; i++)
         {
             saveBuilder.Append(VALUE_SEPARATOR);
             saveBuilder.Append(StaticValues.levelsData.levels[i].bestTime);
@@ -103,7 +103,7 @@ public static class SaveManager
         saveBuilder.Append(DATA_SEPARATOR);
 
         saveBuilder.BuildChar(StaticValues.levelsData.levels[0].wonStars);
-        for (int i = 1; i < t; i++)
+        for (int i = 1; i < count; i++)
         {
             saveBuilder.Append(VALUE_SEPARATOR);
             saveBuilder.BuildChar(StaticValues.levelsData.levels[i].wonStars);
@@ -159,24 +159,24 @@ public static class SaveManager
             ShopItem.SetUsed(int.Parse(data[0]), int.Parse(data[1]), int.Parse(data[2]));
 
             string[] openedData = data[3].SplitCharByChar(VALUE_SEPARATOR);
-            int t = DesignManager.Instance.boxDesigns.Length;
+            int count = DesignManager.Instance.boxDesigns.Length;
             // The loop runs over the current design array length, not the saved count, so adding
             // designs without a matching save breaks loading.
-            for (int i = 0; i < t; i++)
+            for (int i = 0; i < count; i++)
             {
                 DesignManager.Instance.boxDesigns[i].isOpened = openedData[i][0].FromCharToBool();
             }
 
             openedData = data[4].SplitCharByChar(VALUE_SEPARATOR);
-            t = DesignManager.Instance.timeDesigns.Length;
-            for (int i = 0; i < t; i++)
+            count = DesignManager.Instance.timeDesigns.Length;
+            for (int i = 0; i < count; i++)
             {
                 DesignManager.Instance.timeDesigns[i].isOpened = openedData[i][0].FromCharToBool();
             }
 
             openedData = data[5].SplitCharByChar(VALUE_SEPARATOR);
-            t = DesignManager.Instance.backgroundAndSidesDesigns.Length;
-            for (int i = 0; i < t; i++)
+            count = DesignManager.Instance.backgroundAndSidesDesigns.Length;
+            for (int i = 0; i < count; i++)
             {
                 DesignManager.Instance.backgroundAndSidesDesigns[i].isOpened = openedData[i][0].FromCharToBool();
             }

@@ -14,7 +14,7 @@ public class TimeTick : MonoBehaviour
     /// Speed is the number of mask-width units added per second while the timer drains.
     /// </summary>
     private static int m_swipeTimeSpeed = START_SWIPE_TIME_SPEED; // The current speed of number moving
-    public static int swipeTime // Changing of a speed of decreasing of the time
+    public static int swipeTimeSpeed // Changing of a speed of decreasing of the time
     {
         get
         {
