@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 1 to 3: the launch, the menus and the endless game, and the rules they rest on.
+    /// The launch, the menus and the endless game, and the rules they rest on.
     /// </summary>
     public class GameTests
     {

@@ -6,7 +6,7 @@ namespace Tests
 {
     public class ProgressTests
     {
-        // Job 5: short of coins, then wheel coins buy Box1; its use shows and stays.
+        // Short of coins, then wheel coins buy Box1; its use shows and stays.
         [Fact]
         public void Shop_BuyWithWheelCoinsThenUse_LookStays()
         {
@@ -37,7 +37,7 @@ namespace Tests
             Assert.Equal("Box1Box", Look(_play, "Line0/Box"));
         }
 
-        // Job 6: the spin pays and stops on its prize; a swipe more pays nothing; an ad re-spins.
+        // The spin pays and stops on its prize; a swipe more pays nothing; an ad re-spins.
         [Fact]
         public void Fortune_SpinPaysPrize_AdGivesAnother()
         {
@@ -60,7 +60,7 @@ namespace Tests
             Assert.Equal("+" + (ShopManager.Coins - _prize), Label(_play, "Prize"));
         }
 
-        // Job 7: buttons, endless score; sign-in at launch only if the last worked; stars catch up.
+        // Buttons, endless score; sign-in at launch only if the last worked; stars catch up.
         [Fact]
         public void PlayServices_ButtonsScoreAndSignIn()
         {
@@ -90,7 +90,7 @@ namespace Tests
             Assert.Contains("[play games] signed in", _play.Output.Substring(_from));
         }
 
-        // Job 8: the Sound button silences the sounds, and the choice is kept.
+        // The Sound button silences the sounds, and the choice is kept.
         [Fact]
         public void Sound_ButtonSwitchesOffAndOn_Kept()
         {
@@ -122,7 +122,7 @@ namespace Tests
             Assert.False(_play.Find("Sound_Swipe").GetComponent<AudioSource>().loop);
         }
 
-        // Job 9: coins, ads left, the used spin, sound off and a bought design stay.
+        // Coins, ads left, the used spin, sound off and a bought design stay.
         [Fact]
         public void Progress_KeptAcrossLaunches()
         {

@@ -222,8 +222,7 @@ public class PlayServices : MonoBehaviour
         _CGHC.UseHider(true);
 
         // Waits for the fade before destroying the preview and turning off the main camera.
-        WaitForSeconds _wfs = new WaitForSeconds(_CGHC.HideDuration);
-        yield return _wfs;
+        yield return new WaitForSeconds(_CGHC.HideDuration);
 
         Destroy(previewGO);
 

@@ -18,7 +18,7 @@ namespace SolneVan.Unity
 		/// <summary>
 		/// Maximum repeating from same element in random range.
 		/// </summary>
-		private int MAX_REPEATING = Int32.MaxValue;
+		private int maxRepeating = Int32.MaxValue;
 
 		/// <summary>
 		/// The probabilities of last random element.
@@ -117,9 +117,9 @@ namespace SolneVan.Unity
 					_currNum = _min + i;
 
 					// if currNum equals currRand correct rand num
-					if (_currNum == currRandElem && usedCount >= MAX_REPEATING)
+					if (_currNum == currRandElem && usedCount >= maxRepeating)
 					{
-						// After MAX_REPEATING picks of the same value it is replaced by a uniform
+						// After maxRepeating picks of the same value it is replaced by a uniform
 						// pick from the other half of the range, away from the repeated value.
 						_currNum = _currNum < _min + _probCount / 2 ? rand.Next(_currNum + 1, _max) : rand.Next(_min, _currNum);
 						usedCount = 0;
@@ -186,7 +186,7 @@ namespace SolneVan.Unity
 		public void SetMaxRepeating(int _maxRepeating)
 		{
 			// Zero or negative means no limit.
-			MAX_REPEATING = _maxRepeating <= 0 ? int.MaxValue : _maxRepeating;
+			maxRepeating = _maxRepeating <= 0 ? int.MaxValue : _maxRepeating;
 		} // SetMaxRepeating()
 
 		/// <summary>
